@@ -21,7 +21,7 @@ namespace BM_English
     /// Handling ScreenSize and Orientation changes here keeps the activity from being recreated on
     /// rotation, so the web view keeps its page and a full-screen video survives the turn.
     /// </summary>
-    [Activity(Label = "@string/app_name", NoHistory = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, HardwareAccelerated = true, Theme = "@style/MyTheme.Main", MainLauncher = false)]
+    [Activity(Label = "@string/app_name", NoHistory = false, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, HardwareAccelerated = true, Theme = "@style/MyTheme.Main", MainLauncher = true)]
     public class MainActivity : AppCompatActivity, SwipeRefreshLayout.IOnRefreshListener
     {
         private WebView webView;
@@ -139,7 +139,7 @@ namespace BM_English
             {
                 if (!PullToRefresh)
                 {
-
+                    _progressDialog.Show();
                 }
                 else
                 {
@@ -152,6 +152,7 @@ namespace BM_English
 
             public override void OnPageFinished(WebView view, string url)
             {
+                _progressDialog.Dismiss();
                 base.OnPageFinished(view, url);
             }
 
@@ -203,6 +204,8 @@ namespace BM_English
                 return BitmapFactory.DecodeResource(Application.Context.Resources, 2130837573);
             }
 
+            public override Bitmap DefaultVideoPoster => getDefaultVideoPoster();
+
             public override void OnHideCustomView()
             {
                 // Undoes OnShowCustomView; mCustomViewCallback is non-null only after
@@ -220,12 +223,12 @@ namespace BM_English
             {
 
                 base.OnShowCustomView(view, callback);
-                // If a custom view is already showing, the base hide runs first; the fields below
-                // are then overwritten by the new view.
+                // If a custom view is already showing, it is hidden first, so the saved flags and
+                // orientation are the ones from before any video.
                 if (mCustomView != null)
                 {
 
-                    base.OnHideCustomView();
+                    OnHideCustomView();
                 }
                 try
                 {
