@@ -225,6 +225,7 @@ namespace Android.Webkit
         string loading;
         WebViewClient client;
         WebChromeClient chrome;
+        FullScreenVideo video;
         public readonly WebSettings Settings = new WebSettings();
         public bool HorizontalScrollBarEnabled;
         public Bitmap VideoPoster;
@@ -269,13 +270,20 @@ namespace Android.Webkit
 
         public FullScreenVideo ShowVideo()
         {
-            var video = new FullScreenVideo();
+            video = new FullScreenVideo();
             chrome.OnShowCustomView(video, video);
             VideoPoster = chrome.DefaultVideoPoster;
             return video;
         }
 
-        public void HideVideo() => chrome.OnHideCustomView();
+        public void HideVideo()
+        {
+            if (video != null)
+            {
+                video = null;
+                chrome.OnHideCustomView();
+            }
+        }
     }
 }
 

@@ -14,7 +14,7 @@ public static class Device
         var webView = activity.Views.OfType<WebView>().Single();
         for (var line = ""; line != null && !activity.IsFinishing; line = Console.ReadLine())
         {
-            if (line == "back")
+            if (line == "back" && !activity.Dialogs.Any(d => d.IsShowing))
             {
                 activity.OnKeyDown(Keycode.Back, null);
                 activity.OnKeyUp(Keycode.Back, null);
