@@ -114,7 +114,12 @@ namespace Android.Content
     {
         FieldInfo Field(int id) => typeof(Resources).Assembly.GetTypes().Where(t => t.DeclaringType?.Name == "Resource").SelectMany(t => t.GetFields()).Single(f => (int)f.GetValue(null) == id);
         public string GetResourceEntryName(int id) => Field(id).Name;
-        public string GetPath(int id) => Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", Field(id).DeclaringType.Name.ToLower()), Field(id).Name + ".*").Single();
+
+        public string GetPath(int id)
+        {
+            var field = Field(id);
+            return Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", field.DeclaringType.Name.ToLower()), field.Name + ".*").Single();
+        }
     }
 
     public class Intent
