@@ -1,11 +1,8 @@
-using System;
-
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
-using Android.Support.Design.Widget;
 using Android.Support.V7.App;
 using Android.Runtime;
 using Android.Views;
@@ -13,7 +10,6 @@ using Android.Webkit;
 using Android.Widget;
 using Android.Support.V4.Widget;
 using Net = Android.Net;
-using Java.Lang;
 
 namespace BM_English
 {

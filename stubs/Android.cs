@@ -292,8 +292,6 @@ namespace Android.Webkit
     }
 }
 
-namespace Android.Support.Design.Widget { }
-
 namespace Android.Support.V4.Widget
 {
     public class SwipeRefreshLayout : View
@@ -313,8 +311,6 @@ namespace Android.Support.V7.App
 {
     public class AppCompatActivity : Activity { }
 }
-
-namespace Java.Lang { }
 
 namespace Xamarin.Essentials
 {
