@@ -237,13 +237,12 @@ namespace BM_English
                     ((FrameLayout)_mainActivity.Window.DecorView).AddView(mCustomView, new FrameLayout.LayoutParams(-1, -1));
                     // Starts from the current flags and only ORs more in, so nothing already set
                     // is cleared; OnHideCustomView later restores the saved value in full.
-                    int ab = (int)_mainActivity.Window.DecorView.SystemUiVisibility;
-                    int bc = ab;
-                    bc |= 1;
-                    bc |= 4;
-                    bc |= 2;
-                    bc |= 0x00000800;
-                    _mainActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)bc;
+                    var flags = (SystemUiFlags)_mainActivity.Window.DecorView.SystemUiVisibility;
+                    flags |= SystemUiFlags.LowProfile;
+                    flags |= SystemUiFlags.Fullscreen;
+                    flags |= SystemUiFlags.HideNavigation;
+                    flags |= SystemUiFlags.Immersive;
+                    _mainActivity.Window.DecorView.SystemUiVisibility = (StatusBarVisibility)flags;
                 }
                 catch (System.Exception ex)
                 {

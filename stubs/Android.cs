@@ -168,6 +168,7 @@ namespace Android.Views
 {
     public enum Keycode { Back = 4 }
     public enum StatusBarVisibility { }
+    public enum SystemUiFlags { LowProfile = 1, HideNavigation = 2, Fullscreen = 4, Immersive = 2048 }
     public class KeyEvent { }
 
     public class View { public StatusBarVisibility SystemUiVisibility; }
