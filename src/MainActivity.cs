@@ -197,7 +197,7 @@ namespace BM_English
                     return null;
                 }
                 // Returns null until a custom view is showing.
-                return BitmapFactory.DecodeResource(Application.Context.Resources, 2130837573);
+                return BitmapFactory.DecodeResource(Application.Context.Resources, Resource.Drawable.default_video_poster);
             }
 
             public override Bitmap DefaultVideoPoster => getDefaultVideoPoster();
