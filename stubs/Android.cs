@@ -195,10 +195,9 @@ namespace Android.Webkit
     public class WebSettings
     {
         public enum RenderPriority { High }
-        public bool JavaScriptEnabled, AllowFileAccess, DomStorageEnabled, LoadWithOverviewMode, JavaScriptCanOpenWindowsAutomatically, BuiltInZoomControls, SaveFormData, AppCacheEnabled;
-        public RenderPriority Priority;
-        public void SetAppCacheEnabled(bool flag) => AppCacheEnabled = flag;
-        public void SetRenderPriority(RenderPriority priority) => Priority = priority;
+        public bool JavaScriptEnabled, AllowFileAccess, DomStorageEnabled, LoadWithOverviewMode, JavaScriptCanOpenWindowsAutomatically, BuiltInZoomControls, SaveFormData;
+        public void SetAppCacheEnabled(bool flag) { }
+        public void SetRenderPriority(RenderPriority priority) { }
     }
 
     public class WebViewClient
