@@ -234,7 +234,7 @@ namespace BM_English
                     mOriginalSystemUiVisibility = _mainActivity.Window.DecorView.SystemUiVisibility;
                     mOriginalOrientation = _mainActivity.RequestedOrientation;
                     mCustomViewCallback = callback;
-                    ((FrameLayout)_mainActivity.Window.DecorView).AddView(mCustomView, new FrameLayout.LayoutParams(-1, -1));
+                    ((FrameLayout)_mainActivity.Window.DecorView).AddView(mCustomView, new FrameLayout.LayoutParams(FrameLayout.LayoutParams.MatchParent, FrameLayout.LayoutParams.MatchParent));
                     // Starts from the current flags and only ORs more in, so nothing already set
                     // is cleared; OnHideCustomView later restores the saved value in full.
                     var flags = (SystemUiFlags)_mainActivity.Window.DecorView.SystemUiVisibility;

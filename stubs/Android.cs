@@ -184,7 +184,7 @@ namespace Android.Widget
         public void AddView(View child, LayoutParams layoutParams) => Children.Add(child);
         public void RemoveView(View view) => Children.Remove(view);
 
-        public class LayoutParams { public LayoutParams(int width, int height) { } }
+        public class LayoutParams { public const int MatchParent = -1; public LayoutParams(int width, int height) { } }
     }
 }
 
